@@ -1,0 +1,16 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    public class ServiceWrapper<T>
+    {
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            var address = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
+            Channel = factory.CreateChannel();
+        }
+
+        public T Channel { get; private set; }
+    }
+}
