@@ -8,6 +8,7 @@ namespace KactusDiscovery
         {
             var address = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
+            KnownTypesSerializer.Apply(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
 
