@@ -31,7 +31,7 @@ namespace AppServer
             return host;
         }
 
-        public static string Show(object value)
+        private static string Show(object value)
         {
             var array = value as object[];
             return array == null ? Convert.ToString(value) : "[" + string.Join(", ", Array.ConvertAll(array, Show)) + "]";

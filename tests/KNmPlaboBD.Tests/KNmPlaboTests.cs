@@ -32,11 +32,11 @@ namespace KNmPlaboBD.Tests
             host.Close();
         }
 
-        private int LogIn(string user)
+        private void LogIn(string user)
         {
             object dataOut;
             string error;
-            return server.ProgramLogin(new object[] { user, "clave" }, out dataOut, out error);
+            server.ProgramLogin(new object[] { user, "clave" }, out dataOut, out error);
         }
 
         private void RestartServer()
