@@ -7,7 +7,7 @@ namespace KactusDiscovery
         public ServiceWrapper(string valueA, string valueB)
         {
             var address = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), address);
             KnownTypesSerializer.Apply(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }

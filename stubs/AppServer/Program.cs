@@ -25,7 +25,7 @@ namespace AppServer
         public static ServiceHost Open(string hostAndPort, string serviceName)
         {
             var host = new ServiceHost(typeof(KactusAppServer));
-            var endpoint = host.AddServiceEndpoint(typeof(IKNmPlaboWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + hostAndPort + "/" + serviceName);
+            var endpoint = host.AddServiceEndpoint(typeof(IKNmPlaboWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + hostAndPort + "/" + serviceName);
             KactusDiscovery.KnownTypesSerializer.Apply(endpoint.Contract);
             host.Open();
             return host;
