@@ -4,9 +4,9 @@ namespace KactusDiscovery
 {
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string hostAndPort, string serviceName)
         {
-            var address = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            var address = new EndpointAddress("net.tcp://" + hostAndPort + "/" + serviceName);
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), address);
             KnownTypesSerializer.Apply(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();

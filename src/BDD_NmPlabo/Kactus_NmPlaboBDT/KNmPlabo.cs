@@ -16,8 +16,8 @@ namespace KNmPlaboBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_hostAndPort;
+        private string g_serviceName;
         private string Message;
 
         public KNmPlabo()
@@ -27,18 +27,18 @@ namespace KNmPlaboBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_hostAndPort, g_serviceName);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string hostAndPort, string serviceName)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            this.com = new KactusDiscovery.ServiceWrapper<KNmPlaboBD.ServiceReference.IKNmPlaboWCF>(valueA, valueB).Channel;
+            this.g_hostAndPort = hostAndPort;
+            this.g_serviceName = serviceName;
+            this.com = new KactusDiscovery.ServiceWrapper<KNmPlaboBD.ServiceReference.IKNmPlaboWCF>(hostAndPort, serviceName).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
