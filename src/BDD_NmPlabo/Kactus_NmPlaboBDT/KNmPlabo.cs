@@ -84,7 +84,7 @@ namespace KNmPlaboBD
 
             object[] array;
            
-            if (Params is object[] & !(Params is DBNull))
+            if (Params is object[])
             {
                 array = (object[])Params;
             }
@@ -412,8 +412,7 @@ namespace KNmPlaboBD
             try
             {
                 object[] inarr = (object[])pDataIN;
-                var result = com.GenerarRMT(inarr);
-                return result;
+                return com.GenerarRMT(inarr);
             }
             catch (System.ServiceModel.FaultException ex)
             {
